@@ -209,7 +209,8 @@ namespace DialogDesignerEditor
         /// <summary> Implements DLGIEditor </summary> 
         public String Save()
         {
-            // Returns the text made by the last save of the file handler, not a new serialization.
+            // Returns the text of the last save of the file handler, or of the state that Undo or
+            // Redo reloaded; not a new serialization.
             return _fileHandler.DocumentCode;
         }
         /// <summary> Implements DLGIEditor </summary> 

@@ -52,6 +52,7 @@ namespace DialogDesignerEditor
             VSDModelObject n = VSDModelObjectPersistence.Deserialize(code);
             VSDModelObject o = n.GetProperty("Content");
             _document.Reload(o, iReloadCause);
+            _documentCode = code;
         }
 
         public void LoadContent(VSDModelObject iContentNode)
@@ -84,8 +85,8 @@ namespace DialogDesignerEditor
             // Moves back one slot, wrapping: from 0 it goes to 49 by adding the size before the
             // modulo.
             _undoStackPosition = (_undoStackPosition + _undoStackSize - 1) % _undoStackSize;
-            // Reloading raises model changes, and OnModelChanged saves again only while the
-            // controller is not loading.
+            // The reload is not saved again (that would push a new undo state); LoadContent makes
+            // the reloaded state the document code.
             LoadContent(_undoStack[_undoStackPosition], VSDReloadCause.VSD_UNDO);
         }
 

@@ -99,12 +99,16 @@ namespace DialogDesignerEditor.Tests
         {
             DLGEditorController editor = NewEditor(new Recorder());
             editor.LoadModel(Dialog("First"));
+            string first = editor.Save();
             editor.LoadModel(Dialog("Second"));
+            string second = editor.Save();
 
             editor.Undo();
             Assert.Equal("First", Name(editor));
+            Assert.Equal(first, editor.Save());
             editor.Redo();
             Assert.Equal("Second", Name(editor));
+            Assert.Equal(second, editor.Save());
             editor.Redo();
             Assert.Equal("Second", Name(editor));
 
