@@ -162,6 +162,7 @@ namespace com.dassault_systemes.dsxdev.codegen.Dialog.Designer
                 Control control = type == "Label" ? new Label() : type == "Editor" ? new TextBox()
                     : type == "CheckButton" ? (Control)new CheckBox() : new Button();
                 control.Text = model.GetAttribute("Title");
+                control.AutoSize = true;
                 control.Location = new Point(int.Parse(model.GetAttribute("X")), int.Parse(model.GetAttribute("Y")));
                 control.Tag = property.Key;
                 control.MouseDown += new MouseEventHandler(Control_MouseDown);
