@@ -111,7 +111,7 @@ namespace com.dassault_systemes.dsxdev.codegen.Dialog.Designer
         // Data members
 
         /// <summary> The kinds of control, in toolbox order </summary>
-        public static readonly string[] Kinds = { "PushButton", "Label", "Editor", "CheckButton" };
+        private static readonly string[] Kinds = { "PushButton", "Label", "Editor", "CheckButton" };
 
         internal VSDModelObject _dialog;
         private VSDIEngineServiceProvider _engine;
