@@ -116,10 +116,10 @@ namespace DialogDesignerEditor
 
             _toolsTab = new TabControl();
             _toolsTab.Dock = DockStyle.Fill;
-            TabPage panePage1 = new TabPage("Toolbox");
-            TabPage panePage2 = new TabPage("Properties");
-            _toolsTab.TabPages.Add(panePage1);
-            _toolsTab.TabPages.Add(panePage2);
+            TabPage toolboxPage = new TabPage("Toolbox");
+            TabPage propertiesPage = new TabPage("Properties");
+            _toolsTab.TabPages.Add(toolboxPage);
+            _toolsTab.TabPages.Add(propertiesPage);
 
             // B: Associated dock ables
             GetDesignSurface();
@@ -134,13 +134,13 @@ namespace DialogDesignerEditor
             _toolbox = new VSDToolboxWnd();
             _toolbox.Dock = DockStyle.Fill;
             _toolbox.ToolboxSelectionChanged += new ToolboxSelectionHandler(Toolbox_ToolboxSelectionChanged);
-            panePage1.Controls.Add(_toolbox);
+            toolboxPage.Controls.Add(_toolbox);
 
             // Properties
             _properties = new VSDPropertiesWnd();
             _properties.Dock = DockStyle.Fill;
             _properties.SelectedObjectChanged += new EventHandler(PropertiesWnd_SelectedObjectChanged);
-            panePage2.Controls.Add(_properties);
+            propertiesPage.Controls.Add(_properties);
 
             // Set after the panels are filled; 150 is the width in pixels of the design surface
             // panel at start.
@@ -324,13 +324,12 @@ namespace DialogDesignerEditor
             VSDModelObject model = _dialogFactory.CreateNewInstanceForStandAloneApp(documentInfo);
             _designDocument = _dialogFactory.OpenInstance(model, this);
 
-            VSDIExtensionDesignController mView = _designDocument.GetDesignView();
+            VSDIExtensionDesignController designView = _designDocument.GetDesignView();
             // The design controller is read through reflection from a public property named
             // "DesignController" on the view; if that property is absent, p is null and this call
             // throws.
-            Type t = mView.GetType();
-            PropertyInfo p = t.GetProperty("DesignController");
-            _designController = (VSDIExtensionDesignController)p.GetValue(mView, null);
+            PropertyInfo p = designView.GetType().GetProperty("DesignController");
+            _designController = (VSDIExtensionDesignController)p.GetValue(designView, null);
             _designSurface = _designController.GetDesignView();
         }
 
@@ -464,16 +463,16 @@ namespace DialogDesignerEditor
             // DLGIContextMenuEvents.
             if (_listener != null && _listener is DLGIContextMenuEvents)
             {
-                DLGIContextMenuEvents be = (DLGIContextMenuEvents)_listener;
-                be.OnContextMenuOpening(iSelectedObjectType, out oItems);
+                DLGIContextMenuEvents menuListener = (DLGIContextMenuEvents)_listener;
+                menuListener.OnContextMenuOpening(iSelectedObjectType, out oItems);
             }
         }
         public void OnContextMenuItemClicked(System.Windows.Forms.ToolStripMenuItem iItem)
         {
             if (_listener != null && _listener is DLGIContextMenuEvents)
             {
-                DLGIContextMenuEvents be = (DLGIContextMenuEvents)_listener;
-                be.OnContextMenuItemClicked(iItem);
+                DLGIContextMenuEvents menuListener = (DLGIContextMenuEvents)_listener;
+                menuListener.OnContextMenuItemClicked(iItem);
             }
         }
     }    

@@ -49,9 +49,9 @@ namespace DialogDesignerEditor
 
         public void LoadContent(String code, VSDReloadCause iReloadCause)
         {
-            VSDModelObject n = VSDModelObjectPersistence.Deserialize(code);
-            VSDModelObject o = n.GetProperty("Content");
-            _document.Reload(o, iReloadCause);
+            VSDModelObject metadata = VSDModelObjectPersistence.Deserialize(code);
+            VSDModelObject content = metadata.GetProperty("Content");
+            _document.Reload(content, iReloadCause);
             _documentCode = code;
         }
 
