@@ -365,16 +365,16 @@ namespace DialogDesignerEditor
 
 
         //==============================================
-        // DLGIPropertiesController  implementation
+        // VSDIEnginePropertiesController implementation
         //==============================================
-        /// <summary> Implements VSDIPropertiesControl </summary> 
+        /// <summary> Implements VSDIEnginePropertiesController </summary> 
         /// <param name="iSelectProperties"> Details selected VSDObject(s), including a selected Property </param>
         public void OnSelectionChanged(VSDSelectedObjects iSelectProperties)
         {
             _properties.ChangeSelection(iSelectProperties);
         }
 
-        /// <summary> Implements VSDIPropertiesControl </summary> 
+        /// <summary> Implements VSDIEnginePropertiesController </summary> 
         /// <param name='iContextMenu'> Context menu into which VSD shall insert its own menu </param>
         public void AddPropertiesContextMenu(System.Windows.Forms.ContextMenuStrip iContextMenu)
         {
@@ -382,9 +382,9 @@ namespace DialogDesignerEditor
         }
 
         //==============================================
-        // DLGIToolboxController  implementation
+        // VSDIEngineToolboxChange implementation
         //==============================================
-        /// <summary> Implements VSDIToboxControl </summary> 
+        /// <summary> Implements VSDIEngineToolboxChange </summary> 
         public void ClearToolboxSelection()
         {
             _toolbox.ClearSelection();
@@ -394,7 +394,7 @@ namespace DialogDesignerEditor
         }
 
         //==============================================
-        // DLGIEngineServiceProvider implementation
+        // VSDIEngineServiceProvider implementation
         //==============================================
         public object GetVSDService(Type iServiceType)
         {
@@ -414,7 +414,7 @@ namespace DialogDesignerEditor
         }
 
         //==============================================
-        // DLGIViewConnection implementation
+        // VSDIEngineEditorController and VSDIMessaging implementation
         //==============================================
         /// <summary> Implements VSDIEngineEditorController </summary> 
         public void OnModelChanged(VSDIExtensionController iView)
@@ -438,12 +438,12 @@ namespace DialogDesignerEditor
         public void DiscardUndoRedo()
         {
         }
-        /// <summary> Implements VSDIEngineMessaging </summary>
+        /// <summary> Implements VSDIMessaging </summary>
         public void ThrowFailure(Exception ex)
         {
             if (_listener != null) _listener.OnFailure(ex.ToString());
         }
-        /// <summary> Implements VSDIEngineMessaging </summary>
+        /// <summary> Implements VSDIMessaging </summary>
         public void ThrowError(String iMessage)
         {
             if (_listener != null) _listener.OnFailure(iMessage);
